@@ -121,7 +121,7 @@ namespace NurApiDotNet
         internal static int NurApiTraceTagByEPC(IntPtr hApi, byte[] epc, int flags, out NurApi.TraceTagData data)
         {
             data = new NurApi.TraceTagData();
-            SimTag tag = Find(1, 32, epc, epc.Length * 8);
+            SimTag tag = FindByEpc(epc);
             if (tag == null)
                 return NurApiErrors.NUR_ERROR_NO_TAG;
             data.rssi = tag.rssi;
@@ -160,7 +160,7 @@ namespace NurApiDotNet
         internal static int NurApiSetLockByEPC(IntPtr hApi, uint passwd, byte[] epc, uint memoryMask, uint action)
         {
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, passwd, true, out tag);
+            int error = OpenByEpc(epc, passwd, true, out tag);
             return error != NurApiErrors.NUR_SUCCESS ? error : Lock(tag, RawLock(memoryMask, 3), RawLock(memoryMask, action));
         }
 
@@ -185,7 +185,7 @@ namespace NurApiDotNet
         /// </summary>
         internal static int NurApiKillTagByEPC(IntPtr hApi, uint passwd, byte[] epc)
         {
-            SimTag tag = Find(1, 32, epc, epc.Length * 8);
+            SimTag tag = FindByEpc(epc);
             if (tag == null)
                 return NurApiErrors.NUR_ERROR_NO_TAG;
             uint kill = Word32(tag.banks[0], 0);
@@ -206,7 +206,7 @@ namespace NurApiDotNet
         internal static int NurApiBlockWriteByEPC(IntPtr hApi, uint passwd, bool secured, byte[] epc, byte bank, uint wrAddress, byte[] wrData, byte blSize)
         {
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, passwd, secured, out tag);
+            int error = OpenByEpc(epc, passwd, secured, out tag);
             return error != NurApiErrors.NUR_SUCCESS ? error : Write(tag, bank, wrAddress, wrData);
         }
 
@@ -244,7 +244,7 @@ namespace NurApiDotNet
         internal static int NurApiGen2v2UntraceableByEPC(IntPtr hApi, uint password, byte[] epc, NurApi.UntraceableParam utrParam)
         {
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, password, true, out tag);
+            int error = OpenByEpc(epc, password, true, out tag);
             if (error == NurApiErrors.NUR_SUCCESS)
                 tag.untraceable = utrParam;
             return error;
@@ -256,7 +256,7 @@ namespace NurApiDotNet
         internal static int NurApiGen2v2AuthenticateByEPC(IntPtr hApi, byte[] epc, NurApi.AuthenticateParam authParam, out NurApi.AuthenticateResp resp)
         {
             resp = new NurApi.AuthenticateResp();
-            SimTag tag = Find(1, 32, epc, epc.Length * 8);
+            SimTag tag = FindByEpc(epc);
             if (tag == null)
                 return NurApiErrors.NUR_ERROR_NO_TAG;
             int bytes = (int)(authParam.msgBitLength + 7) / 8;
@@ -275,7 +275,7 @@ namespace NurApiDotNet
         {
             resp = new NurApi.V2ReadBufferResp { bitLength = bitCount, buffer = new byte[(bitCount + 7) / 8] };
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, password, secured, out tag);
+            int error = OpenByEpc(epc, password, secured, out tag);
             if (error == NurApiErrors.NUR_SUCCESS && bitAddress + bitCount > tag.bufferBits)
                 error = NurApiErrors.NUR_ERROR_G2_TAG_MEM_OVERRUN;
             for (int i = 0; error == NurApiErrors.NUR_SUCCESS && i < bitCount; i++)
@@ -328,6 +328,19 @@ namespace NurApiDotNet
         }
 
         /// <summary>
+        /// The select of every ...ByEPC call: the whole EPC, from bit 32 of the EPC bank.
+        /// </summary>
+        private static SimTag FindByEpc(byte[] epc)
+        {
+            return Find(1, 32, epc, epc.Length * 8);
+        }
+
+        private static int OpenByEpc(byte[] epc, uint passwd, bool secured, out SimTag tag)
+        {
+            return Open(1, 32, epc, epc.Length * 8, passwd, secured, out tag);
+        }
+
+        /// <summary>
         /// Selects the tag and, when secured, checks the access password. As in Gen2, a tag whose
         /// access password is 0 is in the secured state without one.
         /// </summary>
@@ -345,7 +358,7 @@ namespace NurApiDotNet
 
         private static int OpenBlocks(uint password, bool secured, byte[] epc, uint bank, uint addr, uint range, out SimTag tag)
         {
-            int error = Open(1, 32, epc, epc.Length * 8, password, secured, out tag);
+            int error = OpenByEpc(epc, password, secured, out tag);
             if (error == NurApiErrors.NUR_SUCCESS && (bank != 3 || (addr + range) * 16 > tag.permalocked.Length))
                 error = NurApiErrors.NUR_ERROR_G2_TAG_MEM_OVERRUN;
             return error;
@@ -379,7 +392,7 @@ namespace NurApiDotNet
         private static int SetPassword(uint passwd, bool secured, byte[] epc, uint word, uint newPasswd)
         {
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, passwd, secured, out tag);
+            int error = OpenByEpc(epc, passwd, secured, out tag);
             return error != NurApiErrors.NUR_SUCCESS ? error : Write(tag, 0, word, Bytes(newPasswd));
         }
 
@@ -387,7 +400,7 @@ namespace NurApiDotNet
         {
             password = 0;
             SimTag tag;
-            int error = Open(1, 32, epc, epc.Length * 8, passwd, secured, out tag);
+            int error = OpenByEpc(epc, passwd, secured, out tag);
             if (error == NurApiErrors.NUR_SUCCESS && !Writable(tag, Memory(0, word)))
                 error = NurApiErrors.NUR_ERROR_G2_TAG_MEM_LOCKED;
             if (error == NurApiErrors.NUR_SUCCESS)
