@@ -24,7 +24,6 @@ namespace Tests
 			}
 		}
 
-		// Each add-in instance adds its static subscriptions once more, so all tests share one.
 		static readonly CleverenceRFID addIn;
 
 		readonly Recorder recorder = new Recorder();
@@ -79,6 +78,8 @@ namespace Tests
 		[Fact]
 		public void ConnectingAReaderRaisesFoundAndStatusEvents()
 		{
+			// A further add-in instance must not make the host receive each event once more.
+			new CleverenceRFID();
 			Call("ConnectReader", url);
 
 			Assert.Equal(new[] { "CleverenceRFID|НайденСчитыватель|" + url, "CleverenceRFID|ИзменениеСтатусаСчитывателя|" + url }, recorder.Events);

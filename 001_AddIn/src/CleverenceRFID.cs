@@ -33,8 +33,13 @@ namespace AddIn
 
 			Log.Write(result.GetType().FullName + ": " + (result as Interop).Version);
 
-			// These subscriptions are static and are added on every call here, so each further
-			// interop object adds another handler and the host receives each event once more.
+			// These subscriptions are static and shared by all interop objects, so each is removed
+			// before it is added and the host receives each event once.
+			RfidReader.Static_TagRead -= new RfidReadEventHandler(StaticEvents_TagRead);
+			RfidReader.Static_TagWrite -= new RfidWriteEventHandler(StaticEvents_TagWrite);
+			RfidReader.Static_LookupTagsEnded -= new LookupTagsEndedEventHandler(StaticEvents_LookupTagsEnded);
+			RfidReader.ReaderFound -= new ReaderFoundEventHandler(RfidReader_ReaderFound);
+			RfidReader.Static_StatusChanged -= new RfidReaderStatusСhanged(StaticEvents_ReaderStatusChanged);
 			RfidReader.Static_TagRead += new RfidReadEventHandler(StaticEvents_TagRead);
 			RfidReader.Static_TagWrite += new RfidWriteEventHandler(StaticEvents_TagWrite);
 			RfidReader.Static_LookupTagsEnded += new LookupTagsEndedEventHandler(StaticEvents_LookupTagsEnded);
