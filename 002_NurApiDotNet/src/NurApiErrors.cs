@@ -76,156 +76,154 @@ namespace NurApiDotNet
         /// </summary>
         public static string ErrorCodeToString(int errorCode)
         {
-            // Cases use literal numbers instead of the constants above, so a renumbered constant
-            // must be changed here as well.
             switch (errorCode)
             {
-                case 0:
+                case NUR_SUCCESS:
                     return "Call succeeded";
 
-                case 1:
+                case NUR_ERROR_INVALID_COMMAND:
                     return "Invalid command sent to module";
 
-                case 2:
+                case NUR_ERROR_INVALID_LENGTH:
                     return "Invalid packet length sent to module";
 
-                case 3:
+                case NUR_ERROR_PARAMETER_OUT_OF_RANGE:
                     return "Command parametr(s) out of range";
 
-                case 4:
+                case NUR_ERROR_RECEIVE_TIMEOUT:
                     return "Data receive timeout";
 
-                case 5:
+                case NUR_ERROR_INVALID_PARAMETER:
                     return "Invalid command parameter(s); Invalid function parameter(s)";
 
-                case 6:
+                case NUR_ERROR_PROGRAM_FAILED:
                     return "Programming failure";
 
-                case 7:
+                case NUR_ERROR_PARAMETER_MISMATCH:
                     return "Parameter mismatch";
 
-                case 8:
+                case NUR_ERROR_HW_MISMATCH:
                     return "HW mismatch";
 
-                case 9:
+                case NUR_ERROR_RESERVED1:
                     return "RESERVED1";
 
-                case 10:
+                case NUR_ERROR_PAGE_PROGRAM:
                     return "Page programming failure";
 
-                case 11:
+                case NUR_ERROR_CRC_CHECK:
                     return "Memory check failed";
 
-                case 12:
+                case NUR_ERROR_CRC_MISMATCH:
                     return "CRC mismatch in parameter";
 
-                case 13:
+                case NUR_ERROR_NOT_READY:
                     return "Device not ready or region that is being programmed is not unlocked";
 
-                case 14:
+                case NUR_ERROR_APP_NOT_PRESENT:
                     return "Module application not present";
 
-                case 0x10:
+                case NUR_ERROR_GENERAL:
                     return "Generic, non-interpreted / unexpected error";
 
-                case 0x20:
+                case NUR_ERROR_NO_TAG:
                     return "No tag(s) found";
 
-                case 0x21:
+                case NUR_ERROR_RESP_AIR:
                     return "Air error";
 
-                case 0x22:
+                case NUR_ERROR_G2_SELECT:
                     return "G2 select error";
 
-                case 0x23:
+                case NUR_ERROR_MISSING_SELDATA:
                     return "G2 select data missing";
 
-                case 0x24:
+                case NUR_ERROR_G2_ACCESS:
                     return "G2 access error";
 
-                case 0x30:
+                case NUR_ERROR_G2_READ:
                     return "G2 Read error, unspecified";
 
-                case 0x31:
+                case NUR_ERROR_G2_RD_PART:
                     return "G2 Partially successful read";
 
-                case 0x40:
+                case NUR_ERROR_G2_WRITE:
                     return "G2 Write error, unspecified";
 
-                case 0x41:
+                case NUR_ERROR_G2_WR_PART:
                     return "G2 Partially successful write";
 
-                case 0x42:
+                case NUR_ERROR_G2_TAG_RESP:
                     return "G2 Tag read responded w/ error";
 
                 // Only the code itself is mapped here; any debug data sent with this error is not
                 // part of the returned text.
-                case 0x50:
+                case NUR_ERROR_G2_SPECIAL:
                     return "Special error; Some additional debug data is returned with this error";
 
-                case 0x60:
+                case NUR_ERROR_READER_HW:
                     return "HW error";
 
-                case 0x1000:
+                case NUR_ERROR_INVALID_HANDLE:
                     return "Invalid handle passed to function";
 
-                case 0x1001:
+                case NUR_ERROR_TRANSPORT:
                     return "Transport error";
 
-                case 0x1002:
+                case NUR_ERROR_TR_NOT_CONNECTED:
                     return "Transport not connected";
 
-                case 0x1003:
+                case NUR_ERROR_TR_TIMEOUT:
                     return "Transport timeout";
 
-                case 0x1004:
+                case NUR_ERROR_BUFFER_TOO_SMALL:
                     return "Buffer too small";
 
-                case 0x1005:
+                case NUR_ERROR_NOT_SUPPORTED:
                     return "Functionality not supported";
 
-                case 0x1006:
+                case NUR_ERROR_NO_PAYLOAD:
                     return "Packet contains no payload";
 
-                case 0x1007:
+                case NUR_ERROR_INVALID_PACKET:
                     return "Packet is invalid";
 
-                case 0x1008:
+                case NUR_ERROR_PACKET_TOO_LONG:
                     return "Packet too long";
 
-                case 0x1009:
+                case NUR_ERROR_PACKET_CS_ERROR:
                     return "Packet Checksum failure";
 
-                case 0x100a:
+                case NUR_ERROR_NOT_WORD_BOUNDARY:
                     return "Data not in WORD boundary";
 
-                case 0x100b:
+                case NUR_ERROR_FILE_NOT_FOUND:
                     return "File not found";
 
-                case 0x100c:
+                case NUR_ERROR_FILE_INVALID:
                     return "File format is invalid";
 
-                case 0x100d:
+                case NUR_ERROR_MCU_ARCH:
                     return "MCU architecture mismatch";
 
-                case 0x100e:
+                case NUR_ERROR_G2_TAG_MEM_OVERRUN:
                     return "The specified memory location does not exists or the EPC length field is not supported by the tag";
 
-                case 0x100f:
+                case NUR_ERROR_G2_TAG_MEM_LOCKED:
                     return "The specified memory location is locked and/or permalocked and is either not writeable or not readable";
 
-                case 0x1010:
+                case NUR_ERROR_G2_TAG_INSUF_POWER:
                     return "The tag has insufficient power to perform the memory-write operation";
 
-                case 0x1011:
+                case NUR_ERROR_G2_TAG_NON_SPECIFIC:
                     return "The tag does not support error-specific codes";
 
-                case 0x1012:
+                case NUR_ERROR_TR_SUSPENDED:
                     return "Transport suspended error";
             }
             // For example, 0x2000 gives "Unknown NUR API error code 8192.", since the code is
             // printed in decimal.
-            return ("Unknown NUR API error code " + errorCode + ".");
+            return "Unknown NUR API error code " + errorCode + ".";
         }
     }
 }
