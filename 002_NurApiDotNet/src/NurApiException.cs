@@ -10,19 +10,18 @@ namespace NurApiDotNet
         public int error;
 
         /// <summary>
-        /// With only a message there is no code to store, so error is set to 0x10, the general
-        /// error.
+        /// With only a message there is no code to store, so error is set to NUR_ERROR_GENERAL.
         /// </summary>
         public NurApiException(string message) : base(message)
         {
-            this.error = 0x10;
+            this.error = NurApiErrors.NUR_ERROR_GENERAL;
         }
 
         /// <summary>
         /// The message takes the form "NUR API error &lt;code&gt;: &lt;driver text&gt;", with the
         /// code printed in decimal.
         /// </summary>
-        public NurApiException(int error) : base(("NUR API error " + error + ": " + NurApiDll.NurApiGetErrorMessage(error)))
+        public NurApiException(int error) : base("NUR API error " + error + ": " + NurApiDll.NurApiGetErrorMessage(error))
         {
             this.error = error;
         }
@@ -31,7 +30,7 @@ namespace NurApiDotNet
         /// Puts the function name first, then the same code and driver text as the single-code
         /// constructor.
         /// </summary>
-        public NurApiException(string function, int error) : base((function + "; NUR API error " + error + ": " + NurApiDll.NurApiGetErrorMessage(error)))
+        public NurApiException(string function, int error) : base(function + "; NUR API error " + error + ": " + NurApiDll.NurApiGetErrorMessage(error))
         {
             this.error = error;
         }
