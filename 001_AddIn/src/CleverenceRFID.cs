@@ -29,9 +29,9 @@ namespace AddIn
 
 		protected override object CreateInteropObject()
 		{
-			object result = new Interop();
+			Interop result = new Interop();
 
-			Log.Write(result.GetType().FullName + ": " + (result as Interop).Version);
+			Log.Write(result.GetType().FullName + ": " + result.Version);
 
 			// These subscriptions are static and shared by all interop objects, so each is removed
 			// before it is added and the host receives each event once.
